@@ -21,9 +21,9 @@ namespace EvriDor.ArtistGrid
         /// </summary>
         public AppShell()
         {
-            // The double-press window is measured from this time, so a back press on the root page
-            // within three seconds of startup skips the toast.
-            _BackButtonPressedTime = DateTime.Now;
+            // The double-press window is measured from this time; at start no press has been made,
+            // so the first press on the root page always shows the toast.
+            _BackButtonPressedTime = DateTime.MinValue;
             // Two back presses on the root page must fall within these three seconds to reach the
             // base handler.
             _BackButtonPressIntervalToCloseApp = new TimeSpan(0, 0, 3);

@@ -9,7 +9,7 @@ namespace EvriDor.ArtistGrid.Models
     /// One artwork record; the id doubles as the base name of the imported copy and the exported
     /// PNG.
     /// </summary>
-    public class GridPhoto
+    public class GridPhoto : BaseModelSQLite
     {
         const string NEXT_FILE_ID_PREF_KEY = "next_file_id";
 

@@ -171,9 +171,9 @@ namespace EvriDor.ArtistGrid.Services
                         var roatio = imageSize.Height / imageSize.Width;
                         bool resizedNeeded = false;
                         float resizeWidth = 0, resizeHeight = 0;
-                        // Height is capped first; only if height fits is width checked. Example:
-                        // 4000 tall and 3000 wide gives 2000 by 1500.
-                        if (imageSize.Height > MAX_ALLOWED_IMAGE_HEIGHT_WIDTH)
+                        // The longer side is capped. Example: 4000 tall and 3000 wide gives 2000
+                        // by 1500.
+                        if (imageSize.Height > MAX_ALLOWED_IMAGE_HEIGHT_WIDTH && imageSize.Height >= imageSize.Width)
                         {
                             resizedNeeded = true;
                             resizeHeight = MAX_ALLOWED_IMAGE_HEIGHT_WIDTH;
@@ -182,7 +182,7 @@ namespace EvriDor.ArtistGrid.Services
                         else if (imageSize.Width > MAX_ALLOWED_IMAGE_HEIGHT_WIDTH)
                         {
                             resizedNeeded = true;
-                            // Width over the cap with height within it, e.g. 3000 wide by 1500
+                            // Width is the longer side and over the cap, e.g. 3000 wide by 1500
                             // tall gives 2000 by 1000.
                             resizeHeight = MAX_ALLOWED_IMAGE_HEIGHT_WIDTH * (float)roatio;
                             resizeWidth = MAX_ALLOWED_IMAGE_HEIGHT_WIDTH;

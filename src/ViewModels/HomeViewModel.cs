@@ -27,8 +27,9 @@ namespace EvriDor.ArtistGrid.ViewModels
             OpenRatingsCommand = new Command(() => CrossStoreReview.Current.OpenStoreReviewPage(appId));
         }
 
-        void LoadPreviousArt()
+        async void LoadPreviousArt()
         {
+            await Shell.Current.GoToAsync("//BrowseArtPage");
         }
 
         /// <summary>
@@ -48,8 +49,7 @@ namespace EvriDor.ArtistGrid.ViewModels
                 // is named after an id that is reserved even if import later fails.
                 newArtWorkInfo.ImageFilePath = await SaveImage(photo.FullPath, newArtWorkInfo.Id);
 
-                // SaveImage returns the target path even when the copy reports failure, so null
-                // here only means the path could not be built.
+                // SaveImage returns null when the copy failed or the path could not be built.
                 if(newArtWorkInfo.ImageFilePath != null)
                 {
                     var imgSize =  ArtFileManager.GetImageDimensions(newArtWorkInfo.ImageFilePath);
@@ -99,7 +99,8 @@ namespace EvriDor.ArtistGrid.ViewModels
                 
                 newFilePath = ArtFileManager.GenerateOriginalImageFileCopyFullPath(imgSrcPath, Id);
 
-                await ArtFileManager.CopyFile(imgSrcPath, newFilePath);
+                if (!await ArtFileManager.CopyFile(imgSrcPath, newFilePath))
+                    newFilePath = null;
             }
             catch (Exception)
             {

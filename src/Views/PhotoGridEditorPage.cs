@@ -17,20 +17,12 @@ namespace EvriDor.ArtistGrid.Views
 		private StackLayout gridToolbar;
 		private SKCanvasView imgContainerCanvas;
 
-		public PhotoGridEditorPage()
-		{
-			InitializeComponent();
-
-			// Bindings made in InitializeComponent resolve against this shared view model, so its
-			// command names and IsBusy must exist there.
-			this.BindingContext = App.Vm;
-		}
-
 		private void InitializeComponent()
 		{
 			this.SetAppThemeColor(BackgroundColorProperty, Resource("LightModeAccentColor"), Resource("DarkModeAccentColor"));
 			Title = "Edit Grid";
 
+			ToolbarItems.Add(CreateToolbarItem("Save", ToolbarItemOrder.Primary, "SaveArtworkCmd", "\uF0C7"));
 			ToolbarItems.Add(CreateToolbarItem("Share", ToolbarItemOrder.Primary, "ShareArtworkCmd", "\uF1E0"));
 			ToolbarItems.Add(CreateToolbarItem("Delete", ToolbarItemOrder.Secondary, "DeleteArtworkCmd", "\uF2ED"));
 			ToolbarItems.Add(CreateToolbarItem("Rate App", ToolbarItemOrder.Secondary, "OpenRatingsCommand", "\uF5C0"));
@@ -60,6 +52,7 @@ namespace EvriDor.ArtistGrid.Views
 				Orientation = StackOrientation.Horizontal,
 				Children =
 				{
+					CreateToolbarButton("EditArtworkImageCmd", "\uF03E", "Image"),
 					CreateToolbarButton("SetGridDimCmd", "\uF850", "Grid"),
 					CreateToolbarButton("SetGridColorCmd", "\uF53F", "Color"),
 					CreateToolbarButton("PrintArtworkCmd", "\uF02F", "Print")

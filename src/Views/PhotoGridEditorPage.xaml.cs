@@ -1,5 +1,4 @@
 using EvriDor.ArtistGrid.Models;
-using EvriDor.ArtistGrid.Resources;
 using EvriDor.ArtistGrid.Services;
 using EvriDor.ArtistGrid.ViewModels;
 using SkiaSharp;
@@ -11,7 +10,6 @@ using Color = Xamarin.Forms.Color;
 
 namespace EvriDor.ArtistGrid.Views;
 
-[XamlCompilation(XamlCompilationOptions.Compile)]
 public partial class PhotoGridEditorPage : ContentPage
 {
     private bool _PendingSaveImageRequest;
@@ -145,11 +143,10 @@ public partial class PhotoGridEditorPage : ContentPage
             IsAntialias = true
         };
 
-        // Both operands are integers, so the cell size truncates before becoming a float; for
-        // example a 1000 pixel width over 3 columns gives 333, leaving a 1 pixel strip after the
-        // last column.
-        float cellWidth = _DataContext.ImageDisplayBounds.Width / _DataContext.GridPhotoInfo.ColumnCount;
-        float cellHeight = _DataContext.ImageDisplayBounds.Height / _DataContext.GridPhotoInfo.RowCount;
+        // Divided as floats, so the lines fall on the cell borders; for example a 1000 pixel width
+        // over 3 columns gives 333.33.
+        float cellWidth = (float)_DataContext.ImageDisplayBounds.Width / _DataContext.GridPhotoInfo.ColumnCount;
+        float cellHeight = (float)_DataContext.ImageDisplayBounds.Height / _DataContext.GridPhotoInfo.RowCount;
 
         SKPoint startPoint = new SKPoint
         {

@@ -1,0 +1,6 @@
+namespace EvriDor.ArtistGrid.Models.Api
+{
+    public class ImageModel : BaseModel
+    {
+    }
+}

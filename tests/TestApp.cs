@@ -1,0 +1,62 @@
+using System;
+using System.IO;
+using System.Runtime.CompilerServices;
+using EvriDor.ArtistGrid;
+using Xamarin.Forms;
+using Xamarin.Forms.Platform.Headless;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace EvriDor.ArtistGrid.Tests
+{
+    /// <summary>
+    /// Starts the app on the headless platform as the host does, with the phone's storage in a
+    /// temporary home, and records what the app prints.
+    /// </summary>
+    static class TestApp
+    {
+        public static readonly string Home = Path.Combine(Path.GetTempPath(), "artistgrid-tests-" + Guid.NewGuid().ToString("N"));
+        static bool _PlatformStarted;
+
+        public static StringWriter Output { get; private set; } = new StringWriter();
+
+        [ModuleInitializer]
+        internal static void UseTemporaryHome()
+        {
+            Directory.CreateDirectory(Home);
+            Environment.SetEnvironmentVariable("HOME", Home);
+            Environment.SetEnvironmentVariable("XDG_DATA_HOME", null);
+            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", null);
+        }
+
+        public static string DataFolder => Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData);
+
+        /// <summary>Starts a fresh App; input holds the lines the user will type (gallery picks, alert answers).</summary>
+        public static App Start(string input = "")
+        {
+            if (!_PlatformStarted)
+            {
+                Platform.Init();
+                _PlatformStarted = true;
+            }
+            Output = new StringWriter();
+            Console.SetOut(Output);
+            Console.SetIn(new StringReader(input));
+            App app = null;
+            Platform.MainThread.Run(() => Platform.LoadApplication(app = new App()));
+            return app;
+        }
+
+        public static void Type(string input) => Console.SetIn(new StringReader(input));
+
+        public static void Run(Action action) => Platform.MainThread.Run(action);
+
+        public static void WaitFor(Func<bool> condition) =>
+            Assert.True(Platform.MainThread.RunUntil(condition, TimeSpan.FromSeconds(20)), "timed out");
+
+        public static Shell Shell => (Shell)Application.Current.MainPage;
+
+        public static Page Page => Platform.CurrentPage;
+    }
+}
