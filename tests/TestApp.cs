@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Runtime.CompilerServices;
 using EvriDor.ArtistGrid;
 using Xamarin.Forms;
@@ -58,5 +60,14 @@ namespace EvriDor.ArtistGrid.Tests
         public static Shell Shell => (Shell)Application.Current.MainPage;
 
         public static Page Page => Platform.CurrentPage;
+
+        public static IEnumerable<Element> Descendants(Element element) =>
+            ((IElementController)element).LogicalChildren.SelectMany(child => new[] { child }.Concat(Descendants(child)));
+
+        public static void Tap(string buttonText) =>
+            Run(() => Descendants(Page).OfType<Button>().Single(button => button.Text == buttonText).SendClicked());
+
+        public static void Menu(string title) => Run(() => ((IShellController)Shell).OnFlyoutItemSelected(
+            Shell.Items.SelectMany(item => item.Items).SelectMany(section => section.Items).Single(content => content.Title == title)));
     }
 }
