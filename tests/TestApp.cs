@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Runtime.CompilerServices;
+using System.Threading.Tasks;
+using SkiaSharp;
 using EvriDor.ArtistGrid;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Headless;
@@ -60,6 +62,38 @@ namespace EvriDor.ArtistGrid.Tests
         public static Shell Shell => (Shell)Application.Current.MainPage;
 
         public static Page Page => Platform.CurrentPage;
+
+        /// <summary>Writes a PNG of the given size in the temporary home and returns its path.</summary>
+        public static string Png(string name, int width, int height)
+        {
+            var path = Path.Combine(Home, name);
+            using (var bitmap = new SKBitmap(width, height))
+            using (var canvas = new SKCanvas(bitmap))
+            using (var file = File.Create(path))
+            {
+                canvas.Clear(SKColors.White);
+                bitmap.Encode(file, SKEncodedImageFormat.Png, 100);
+            }
+            return path;
+        }
+
+        public static SKSizeI SizeOf(string path)
+        {
+            using (var codec = SKCodec.Create(path))
+                return codec.Info.Size;
+        }
+
+        public static T Wait<T>(Task<T> task)
+        {
+            Wait((Task)task);
+            return task.Result;
+        }
+
+        public static void Wait(Task task)
+        {
+            WaitFor(() => task.IsCompleted);
+            task.GetAwaiter().GetResult();
+        }
 
         public static IEnumerable<Element> Descendants(Element element) =>
             ((IElementController)element).LogicalChildren.SelectMany(child => new[] { child }.Concat(Descendants(child)));

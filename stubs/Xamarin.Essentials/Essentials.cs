@@ -20,17 +20,29 @@ namespace Xamarin.Essentials
             ? File.ReadAllLines(FilePath).Select(line => line.Split(new[] { '=' }, 2)).ToDictionary(pair => pair[0], pair => pair[1])
             : new Dictionary<string, string>();
 
-        public static bool ContainsKey(string key) => Load().ContainsKey(key);
+        // Records are read on worker threads, and each one reads and writes the id counter.
+        static readonly object _FileLock = new object();
 
-        public static int Get(string key, int defaultValue) =>
-            Load().TryGetValue(key, out var value) ? int.Parse(value) : defaultValue;
+        public static bool ContainsKey(string key)
+        {
+            lock (_FileLock)
+                return Load().ContainsKey(key);
+        }
+
+        public static int Get(string key, int defaultValue)
+        {
+            lock (_FileLock)
+                return Load().TryGetValue(key, out var value) ? int.Parse(value) : defaultValue;
+        }
 
         public static void Set(string key, int value)
         {
-            var preferences = Load();
-            preferences[key] = value.ToString();
-            Directory.CreateDirectory(Path.GetDirectoryName(FilePath));
-            File.WriteAllLines(FilePath, preferences.Select(pair => pair.Key + "=" + pair.Value));
+            lock (_FileLock)
+            {
+                var preferences = Load();
+                preferences[key] = value.ToString();
+                File.WriteAllLines(FilePath, preferences.Select(pair => pair.Key + "=" + pair.Value));
+            }
         }
     }
 
