@@ -6,6 +6,7 @@ using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
 using SkiaSharp;
 using EvriDor.ArtistGrid;
+using Rg.Plugins.Popup.Services;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Headless;
 using Xunit;
@@ -98,8 +99,19 @@ namespace EvriDor.ArtistGrid.Tests
         public static IEnumerable<Element> Descendants(Element element) =>
             ((IElementController)element).LogicalChildren.SelectMany(child => new[] { child }.Concat(Descendants(child)));
 
-        public static void Tap(string buttonText) =>
-            Run(() => Descendants(Page).OfType<Button>().Single(button => button.Text == buttonText).SendClicked());
+        /// <summary>The top popup, else the current page.</summary>
+        public static Page Top => PopupNavigation.Instance.PopupStack.LastOrDefault() ?? Page;
+
+        /// <summary>Taps the toolbar item, or the button, with this text or caption.</summary>
+        public static void Tap(string text) => Run(() =>
+        {
+            var item = Top.ToolbarItems.FirstOrDefault(toolbarItem => toolbarItem.Text == text);
+            if (item != null)
+                ((IMenuItemController)item).Activate();
+            else
+                Descendants(Top).OfType<Button>().Single(button => button.Text == text
+                    || (button.Text == null && (button.Parent as StackLayout)?.Children.OfType<Label>().Any(label => label.Text == text) == true)).SendClicked();
+        });
 
         public static void Menu(string title) => Run(() => ((IShellController)Shell).OnFlyoutItemSelected(
             Shell.Items.SelectMany(item => item.Items).SelectMany(section => section.Items).Single(content => content.Title == title)));
