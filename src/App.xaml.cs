@@ -14,14 +14,14 @@ namespace EvriDor.ArtistGrid
         public App()
         {
             InitializeComponent();
+            // InitializeComponent runs first so that the application resources are loaded before
+            // the shell is built. The shell's styles look up colors such as LightModePrimary as
+            // StaticResource.
             DependencyService.Register<MasterDataStore>();
             DependencyService.Register<ImageFileManager>();
             DependencyService.Register<ToastService>();
             DependencyService.Register<UtilityService>();
             DependencyService.Register<ImageResizer>();
-            // InitializeComponent runs first so that the application resources are loaded before
-            // the shell is built. The shell's styles look up colors such as LightModePrimary as
-            // StaticResource.
             MainPage = new AppShell();
         }
         protected override void OnStart()

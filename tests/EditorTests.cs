@@ -25,7 +25,7 @@ namespace EvriDor.ArtistGrid.Tests
             var photo = new GridPhoto();
             photo.ImageFilePath = TestApp.Png($"photo_{photo.Id}.png", width, height);
             setup?.Invoke(photo);
-            TestApp.Wait(Store.AddItemAsync(photo));
+            TestApp.Wait(() => Store.AddItemAsync(photo));
             TestApp.Run(() => TestApp.Shell.Navigation.PushAsync(new PhotoGridEditorPage(photo)));
             TestApp.WaitFor(() => TestApp.Page is PhotoGridEditorPage);
             return photo;
@@ -94,7 +94,7 @@ namespace EvriDor.ArtistGrid.Tests
 
             Assert.Empty(PopupNavigation.Instance.PopupStack);
             Assert.True(paints > 0);
-            var stored = TestApp.Wait(Store.GetItemAsync(photo.Id));
+            var stored = TestApp.Wait(() => Store.GetItemAsync(photo.Id));
             Assert.Equal((4, 3, 5, true), (stored.RowCount, stored.ColumnCount, stored.OuterGridLineThickness, stored.ShowInnerGrid));
         }
 
@@ -121,7 +121,7 @@ namespace EvriDor.ArtistGrid.Tests
 
             Assert.Empty(PopupNavigation.Instance.PopupStack);
             Assert.True(paints > 0);
-            var stored = TestApp.Wait(Store.GetItemAsync(photo.Id));
+            var stored = TestApp.Wait(() => Store.GetItemAsync(photo.Id));
             Assert.Equal(("#FF0000FF", Color.LightGreen.ToHex(), Color.Red.ToHex()), (stored.InnerGridColor, stored.OuterGridColor, stored.TextLabelColor));
         }
 
@@ -167,13 +167,13 @@ namespace EvriDor.ArtistGrid.Tests
             TestApp.Type("No\n");
             TestApp.Tap("Delete");
             Assert.Contains("alert: Confirm: Are you sure you want to delete the image ? [Yes/No]", TestApp.Output.ToString());
-            Assert.NotNull(TestApp.Wait(Store.GetItemAsync(photo.Id)));
+            Assert.NotNull(TestApp.Wait(() => Store.GetItemAsync(photo.Id)));
             Assert.True(File.Exists(photo.ImageFilePath) && File.Exists(ExportPath(photo)));
             Assert.IsType<PhotoGridEditorPage>(TestApp.Page);
 
             TestApp.Type("Yes\n");
             TestApp.Tap("Delete");
-            Assert.Null(TestApp.Wait(Store.GetItemAsync(photo.Id)));
+            Assert.Null(TestApp.Wait(() => Store.GetItemAsync(photo.Id)));
             Assert.False(File.Exists(photo.ImageFilePath) || File.Exists(ExportPath(photo)));
             Assert.IsType<BrowseArtPage>(TestApp.Page);
         }

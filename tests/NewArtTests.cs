@@ -16,7 +16,7 @@ namespace EvriDor.ArtistGrid.Tests
 
         static GridPhoto EditedPhoto => ((PhotoGridEditorViewModel)TestApp.Page.BindingContext).GridPhotoInfo;
 
-        static int RecordCount => TestApp.Wait(Store.GetItemsAsync()).Count;
+        static int RecordCount => TestApp.Wait(() => Store.GetItemsAsync()).Count;
 
         [Fact]
         public void NewArtImportsThePickedPhotoAndRefusesBadPicks()
@@ -44,7 +44,7 @@ namespace EvriDor.ArtistGrid.Tests
             TestApp.Tap("New Art");
 
             TestApp.WaitFor(() => TestApp.Page is PhotoGridEditorPage);
-            var record = TestApp.Wait(Store.GetItemAsync(EditedPhoto.Id));
+            var record = TestApp.Wait(() => Store.GetItemAsync(EditedPhoto.Id));
             Assert.Equal((5, 10), (record.RowCount, record.ColumnCount));
             Assert.Equal(Path.Combine(TestApp.DataFolder, record.Id + ".png"), record.ImageFilePath);
             Assert.Equal(new SkiaSharp.SKSizeI(2000, 1000), TestApp.SizeOf(record.ImageFilePath));
@@ -55,8 +55,8 @@ namespace EvriDor.ArtistGrid.Tests
         public void BrowseListsArtworkNewestFirstAndOpensTheTappedOne()
         {
             TestApp.Start();
-            foreach (var item in TestApp.Wait(Store.GetItemsAsync()))
-                TestApp.Wait(Store.DeleteItemAsync(item.Id));
+            foreach (var item in TestApp.Wait(() => Store.GetItemsAsync()))
+                TestApp.Wait(() => Store.DeleteItemAsync(item.Id));
 
             TestApp.Menu("Browse");
             var page = TestApp.Page;
@@ -67,9 +67,9 @@ namespace EvriDor.ArtistGrid.Tests
             var older = new GridPhoto { ImageFilePath = TestApp.Png("older.png", 40, 30) };
             var gone = new GridPhoto { ImageFilePath = Path.Combine(TestApp.Home, "gone.png") };
             var newer = new GridPhoto { ImageFilePath = TestApp.Png("newer.png", 30, 40) };
-            TestApp.Wait(App.SaveAsyncModels<GridPhoto>(older));
-            TestApp.Wait(App.SaveAsyncModels<GridPhoto>(gone));
-            TestApp.Wait(Store.AddItemAsync(newer));
+            TestApp.Wait(() => App.SaveAsyncModels<GridPhoto>(older));
+            TestApp.Wait(() => App.SaveAsyncModels<GridPhoto>(gone));
+            TestApp.Wait(() => Store.AddItemAsync(newer));
 
             Image[] Thumbnails() => TestApp.Descendants(page).OfType<Image>().ToArray();
             TestApp.WaitFor(() => Thumbnails().Length == 2);
@@ -88,7 +88,7 @@ namespace EvriDor.ArtistGrid.Tests
         {
             TestApp.Start(TestApp.Png("shot.png", 10, 10) + "\n");
 
-            var photo = TestApp.Wait(new ImageFileManager().TakePhoto());
+            var photo = TestApp.Wait(() => new ImageFileManager().TakePhoto());
 
             Assert.Equal(Path.Combine(TestApp.Home, "shot.png"), photo.FullPath);
             Assert.Contains("camera: Capture Image", TestApp.Output.ToString());

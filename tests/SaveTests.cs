@@ -39,19 +39,19 @@ namespace EvriDor.ArtistGrid.Tests
             TestApp.Start();
             var client = StartRestServer();
 
-            TestApp.Wait(App.SaveAsyncModels(new BaseModel { Id = "b1" }));
-            TestApp.Wait(App.SaveAsyncImage(new ImageModel { Id = "i1" }, null));
+            TestApp.Wait(() => App.SaveAsyncModels(new BaseModel { Id = "b1" }));
+            TestApp.Wait(() => App.SaveAsyncImage(new ImageModel { Id = "i1" }, null));
 
-            Assert.Equal("b1", (string)JObject.Parse(TestApp.Wait(client.GetStringAsync("BaseModel/b1")))["Id"]);
-            Assert.Equal("i1", (string)JObject.Parse(TestApp.Wait(client.GetStringAsync("ImageModel/i1")))["Id"]);
-            Assert.Throws<HttpRequestException>(() => TestApp.Wait(App.SaveAsyncModels(new BaseModel())));
+            Assert.Equal("b1", (string)JObject.Parse(TestApp.Wait(() => client.GetStringAsync("BaseModel/b1")))["Id"]);
+            Assert.Equal("i1", (string)JObject.Parse(TestApp.Wait(() => client.GetStringAsync("ImageModel/i1")))["Id"]);
+            Assert.Throws<HttpRequestException>(() => TestApp.Wait(() => App.SaveAsyncModels(new BaseModel())));
 
             var photo = new GridPhoto { RowCount = 2 };
-            TestApp.Wait(App.SaveAsyncModels<GridPhoto>(photo));
+            TestApp.Wait(() => App.SaveAsyncModels<GridPhoto>(photo));
             photo.RowCount = 3;
-            TestApp.Wait(App.SaveAsyncModels<GridPhoto>(photo));
+            TestApp.Wait(() => App.SaveAsyncModels<GridPhoto>(photo));
 
-            var rows = TestApp.Wait(DependencyService.Get<IDataStore<GridPhoto>>().GetItemsAsync()).Where(item => item.Id == photo.Id);
+            var rows = TestApp.Wait(() => DependencyService.Get<IDataStore<GridPhoto>>().GetItemsAsync()).Where(item => item.Id == photo.Id);
             Assert.Equal(3, rows.Single().RowCount);
         }
     }

@@ -20,7 +20,7 @@ namespace EvriDor.ArtistGrid.Tests
             var source = TestApp.Png($"source_{width}x{height}.png", width, height);
             var copy = Path.Combine(TestApp.Home, "copies", $"copy_{width}x{height}.png");
 
-            Assert.True(TestApp.Wait(new ImageFileManager().CopyFile(source, copy)));
+            Assert.True(TestApp.Wait(() => new ImageFileManager().CopyFile(source, copy)));
 
             Assert.Equal(new SKSizeI(copyWidth, copyHeight), TestApp.SizeOf(copy));
         }
@@ -30,7 +30,7 @@ namespace EvriDor.ArtistGrid.Tests
         {
             TestApp.Start();
 
-            Assert.False(TestApp.Wait(new ImageFileManager().CopyFile(Path.Combine(TestApp.Home, "none.png"), Path.Combine(TestApp.Home, "none_copy.png"))));
+            Assert.False(TestApp.Wait(() => new ImageFileManager().CopyFile(Path.Combine(TestApp.Home, "none.png"), Path.Combine(TestApp.Home, "none_copy.png"))));
         }
 
         [Fact]
@@ -41,23 +41,23 @@ namespace EvriDor.ArtistGrid.Tests
             var files = new ImageFileManager();
             var first = new GridPhoto { ImageFilePath = TestApp.Png("first.png", 10, 10), LastModified = System.DateTime.Now.AddMinutes(-2) };
             var second = new GridPhoto { ImageFilePath = TestApp.Png("second.png", 10, 10), LastModified = System.DateTime.Now.AddMinutes(-1) };
-            TestApp.Wait(store.AddItemAsync(first));
-            TestApp.Wait(store.AddItemAsync(second));
-            int Place(GridPhoto photo) => TestApp.Wait(store.GetItemsAsync()).FindIndex(item => item.Id == photo.Id);
+            TestApp.Wait(() => store.AddItemAsync(first));
+            TestApp.Wait(() => store.AddItemAsync(second));
+            int Place(GridPhoto photo) => TestApp.Wait(() => store.GetItemsAsync()).FindIndex(item => item.Id == photo.Id);
             Assert.True(Place(second) < Place(first));
 
-            TestApp.Wait(store.UpdateItemAsync(first));
+            TestApp.Wait(() => store.UpdateItemAsync(first));
             Assert.True(Place(first) < Place(second));
 
             var export = files.GetOutputImageFileFullPath(first.Id);
             Directory.CreateDirectory(files.GetOutputImageFolderPath());
             File.WriteAllText(export, "png");
-            Assert.Equal(1, TestApp.Wait(store.DeleteItemAsync(first.Id)));
+            Assert.Equal(1, TestApp.Wait(() => store.DeleteItemAsync(first.Id)));
 
-            Assert.Null(TestApp.Wait(store.GetItemAsync(first.Id)));
+            Assert.Null(TestApp.Wait(() => store.GetItemAsync(first.Id)));
             Assert.False(File.Exists(first.ImageFilePath));
             Assert.False(File.Exists(export));
-            Assert.Equal(0, TestApp.Wait(store.DeleteItemAsync(first.Id)));
+            Assert.Equal(0, TestApp.Wait(() => store.DeleteItemAsync(first.Id)));
         }
 
         [Fact]

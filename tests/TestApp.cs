@@ -84,17 +84,15 @@ namespace EvriDor.ArtistGrid.Tests
                 return codec.Info.Size;
         }
 
-        public static T Wait<T>(Task<T> task)
+        /// <summary>Starts the work on the main thread, as the app would, and waits for its result.</summary>
+        public static T Wait<T>(Func<Task<T>> start)
         {
-            Wait((Task)task);
-            return task.Result;
+            Task<T> task = null;
+            WaitFor(() => (task = task ?? start()).IsCompleted);
+            return task.GetAwaiter().GetResult();
         }
 
-        public static void Wait(Task task)
-        {
-            WaitFor(() => task.IsCompleted);
-            task.GetAwaiter().GetResult();
-        }
+        public static void Wait(Func<Task> start) => Wait(async () => { await start(); return 0; });
 
         public static IEnumerable<Element> Descendants(Element element) =>
             ((IElementController)element).LogicalChildren.SelectMany(child => new[] { child }.Concat(Descendants(child)));
