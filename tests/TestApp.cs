@@ -38,7 +38,7 @@ namespace EvriDor.ArtistGrid.Tests
         public static string DataFolder => Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData);
 
         /// <summary>Starts a fresh App; input holds the lines the user will type (gallery picks, alert answers).</summary>
-        public static App Start(string input = "")
+        public static void Start(string input = "")
         {
             if (!_PlatformStarted)
             {
@@ -48,9 +48,7 @@ namespace EvriDor.ArtistGrid.Tests
             Output = new StringWriter();
             Console.SetOut(Output);
             Console.SetIn(new StringReader(input));
-            App app = null;
-            Platform.MainThread.Run(() => Platform.LoadApplication(app = new App()));
-            return app;
+            Platform.MainThread.Run(() => Platform.LoadApplication(new App()));
         }
 
         public static void Type(string input) => Console.SetIn(new StringReader(input));

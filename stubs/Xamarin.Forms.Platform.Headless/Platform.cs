@@ -31,6 +31,7 @@ namespace Xamarin.Forms.Platform.Headless
         public static void LoadApplication(Application application)
         {
             Application.Current = application;
+            Show(application.MainPage);
             if (application.MainPage is Shell shell)
             {
                 shell.Navigated += (sender, e) => ShowCurrentPage(shell);
@@ -39,10 +40,8 @@ namespace Xamarin.Forms.Platform.Headless
                     if (e.PropertyName == "CurrentState")
                         ShowCurrentPage(shell);
                 };
+                ShowCurrentPage(shell);
             }
-            Show(application.MainPage);
-            if (application.MainPage is Shell)
-                ShowCurrentPage((Shell)application.MainPage);
         }
 
         /// <summary>The page the user sees: the Shell's current page, else the main page.</summary>
