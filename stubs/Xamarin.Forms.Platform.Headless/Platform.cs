@@ -11,8 +11,6 @@ namespace Xamarin.Forms.Platform.Headless
     {
         public static MainThread MainThread { get; } = new MainThread();
 
-        public static Size ScreenSize => Device.Info.ScaledScreenSize;
-
         public static void Init()
         {
             Device.Info = new ScreenInfo();
@@ -51,7 +49,7 @@ namespace Xamarin.Forms.Platform.Headless
         public static void Show(Page page)
         {
             Enable(page);
-            page.Layout(new Rectangle(Point.Zero, ScreenSize));
+            page.Layout(new Rectangle(Point.Zero, Device.Info.ScaledScreenSize));
             page.SendAppearing();
         }
 
