@@ -31,6 +31,14 @@ namespace EvriDor.ArtistGrid.Tests
             return photo;
         }
 
+        /// <summary>Counts the editor canvas's paints from now on.</summary>
+        static Func<int> CountPaints()
+        {
+            var paints = 0;
+            TestApp.Descendants(TestApp.Page).OfType<SKCanvasView>().Single().PaintSurface += (sender, e) => paints++;
+            return () => paints;
+        }
+
         [Fact]
         public void SaveExportsThePhotoWithItsGridOnTheCellBorders()
         {
@@ -78,8 +86,7 @@ namespace EvriDor.ArtistGrid.Tests
         public void GridSettingsBindTheRecordAndOkRepaintsAndSaves()
         {
             var photo = OpenEditor(400, 200);
-            var paints = 0;
-            TestApp.Descendants(TestApp.Page).OfType<SKCanvasView>().Single().PaintSurface += (sender, e) => paints++;
+            var paints = CountPaints();
 
             TestApp.Tap("Grid");
             var popup = Assert.IsType<GridSettingsPage>(TestApp.Top);
@@ -93,7 +100,7 @@ namespace EvriDor.ArtistGrid.Tests
             TestApp.Tap("OK");
 
             Assert.Empty(PopupNavigation.Instance.PopupStack);
-            Assert.True(paints > 0);
+            Assert.True(paints() > 0);
             var stored = TestApp.Wait(() => Store.GetItemAsync(photo.Id));
             Assert.Equal((4, 3, 5, true), (stored.RowCount, stored.ColumnCount, stored.OuterGridLineThickness, stored.ShowInnerGrid));
         }
@@ -102,14 +109,13 @@ namespace EvriDor.ArtistGrid.Tests
         public void ColourTabsEachBindTheirColourAndOkSaves()
         {
             var photo = OpenEditor(400, 200);
-            var paints = 0;
-            TestApp.Descendants(TestApp.Page).OfType<SKCanvasView>().Single().PaintSurface += (sender, e) => paints++;
+            var paints = CountPaints();
 
             TestApp.Tap("Color");
             var popup = Assert.IsType<ColorSettingsPage>(TestApp.Top);
             var picker = TestApp.Descendants(popup).OfType<ColorPicker.ColorCircle>().Single();
             Label Tab(string text) => TestApp.Descendants(popup).OfType<Label>().Single(label => label.Text == text);
-            void TapTab(string text) => TestApp.Run(() => ((TapGestureRecognizer)Tab(text).GestureRecognizers[0]).SendTapped(Tab(text)));
+            void TapTab(string text) => TestApp.TapView(Tab(text));
 
             Assert.Equal(Color.LightGreen, picker.SelectedColor);
             TapTab("2. Diagonal Gridlines");
@@ -120,7 +126,7 @@ namespace EvriDor.ArtistGrid.Tests
             TestApp.Tap("Ok");
 
             Assert.Empty(PopupNavigation.Instance.PopupStack);
-            Assert.True(paints > 0);
+            Assert.True(paints() > 0);
             var stored = TestApp.Wait(() => Store.GetItemAsync(photo.Id));
             Assert.Equal(("#FF0000FF", Color.LightGreen.ToHex(), Color.Red.ToHex()), (stored.InnerGridColor, stored.OuterGridColor, stored.TextLabelColor));
         }

@@ -77,7 +77,7 @@ namespace EvriDor.ArtistGrid.Tests
             Assert.DoesNotContain(TestApp.Descendants(page).OfType<Label>(), label => label.Text?.StartsWith("No previous") == true);
 
             var thumbnail = Thumbnails()[1];
-            TestApp.Run(() => ((TapGestureRecognizer)thumbnail.GestureRecognizers[0]).SendTapped(thumbnail));
+            TestApp.TapView(thumbnail);
 
             TestApp.WaitFor(() => TestApp.Page is PhotoGridEditorPage);
             Assert.Equal(older.Id, EditedPhoto.Id);

@@ -109,6 +109,9 @@ namespace EvriDor.ArtistGrid.Tests
                     || (button.Text == null && (button.Parent as StackLayout)?.Children.OfType<Label>().Any(label => label.Text == text) == true)).SendClicked();
         });
 
+        /// <summary>Taps a view through its tap recognizer, as a finger would.</summary>
+        public static void TapView(View view) => Run(() => ((TapGestureRecognizer)view.GestureRecognizers[0]).SendTapped(view));
+
         public static void Menu(string title) => Run(() => ((IShellController)Shell).OnFlyoutItemSelected(
             Shell.Items.SelectMany(item => item.Items).SelectMany(section => section.Items).Single(content => content.Title == title)));
     }
