@@ -14,7 +14,7 @@ using Xamarin.Forms.Platform.Headless;
 Platform.Init();
 DependencyService.Register<IPrintService, Printer.PrintService>();
 Platform.MainThread.Run(() => Platform.LoadApplication(new App()));
-Console.WriteLine("Artist's Grid: screen, tap N, set N VALUE, menu Home|Browse|About, back, quit");
+Console.WriteLine("Artist's Grid: screen, tap N, set N VALUE, menu [Home|Browse|About], back, quit");
 
 string line;
 while ((line = Console.ReadLine()) != null)
@@ -29,15 +29,28 @@ while ((line = Console.ReadLine()) != null)
             Screen.Print(controls);
             break;
         case "tap" when words.Length > 1 && int.TryParse(words[1], out var n) && n >= 1 && n <= controls.Count:
-            Platform.MainThread.Run(() => controls[n - 1].Tap());
+            if (controls[n - 1].Tap == null)
+                Console.WriteLine($"[{n}] {controls[n - 1].Text} takes no tap");
+            else
+                Platform.MainThread.Run(() => controls[n - 1].Tap());
             break;
         case "set" when words.Length > 2 && int.TryParse(words[1], out var n) && n >= 1 && n <= controls.Count:
-            Platform.MainThread.Run(() => controls[n - 1].Set(words[2]));
+            if (controls[n - 1].Set == null)
+                Console.WriteLine($"[{n}] {controls[n - 1].Text} takes no value");
+            else
+                Platform.MainThread.Run(() => controls[n - 1].Set(words[2]));
             break;
-        case "menu" when words.Length > 1:
+        case "menu":
             var shell = (Shell)Application.Current.MainPage;
-            var content = shell.Items.SelectMany(item => item.Items).SelectMany(section => section.Items)
-                .FirstOrDefault(c => string.Equals(c.Title, words[1], StringComparison.OrdinalIgnoreCase));
+            var contents = shell.Items.SelectMany(item => item.Items).SelectMany(section => section.Items).ToList();
+            if (words.Length == 1)
+            {
+                // Opens the flyout, as a swipe or the menu icon does on a phone.
+                Platform.MainThread.Run(() => shell.FlyoutIsPresented = true);
+                Console.WriteLine("flyout: " + string.Join(", ", contents.Select(c => c.Title)));
+                break;
+            }
+            var content = contents.FirstOrDefault(c => string.Equals(c.Title, words[1], StringComparison.OrdinalIgnoreCase));
             if (content == null)
                 Console.WriteLine($"no menu item {words[1]}");
             else
