@@ -1,5 +1,3 @@
-using System;
-using System.IO;
 using System.Threading.Tasks;
 using EvriDor.ArtistGrid.Models;
 using SQLite;
@@ -13,9 +11,7 @@ namespace EvriDor.ArtistGrid.Services
     {
         public static async Task AddOrUpdateRecordAsync(BaseModelSQLite record)
         {
-            var database = new SQLiteAsyncConnection(
-                Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "ArtWorkDB.db3"),
-                storeDateTimeAsTicks: true);
+            var database = new SQLiteAsyncConnection(MasterDataStore.DatabasePath, storeDateTimeAsTicks: true);
             await database.CreateTableAsync(record.GetType());
             await database.InsertOrReplaceAsync(record);
         }

@@ -19,12 +19,16 @@ namespace EvriDor.ArtistGrid.Services
 
         readonly SQLiteAsyncConnection _DatabaseHandle;
 
-        public MasterDataStore()
-        {
-            string databasePath = Path.Combine(
+        /// <summary>
+        /// The app's local database file.
+        /// </summary>
+        internal static string DatabasePath => Path.Combine(
                 Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData),
                 "ArtWorkDB.db3");
-            _DatabaseHandle = new SQLiteAsyncConnection(databasePath, storeDateTimeAsTicks: true);
+
+        public MasterDataStore()
+        {
+            _DatabaseHandle = new SQLiteAsyncConnection(DatabasePath, storeDateTimeAsTicks: true);
             // Blocks the constructor until the table exists, so the first query can never run
             // against a missing table.
             _DatabaseHandle.CreateTableAsync<GridPhoto>().Wait();
