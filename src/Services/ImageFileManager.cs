@@ -103,7 +103,7 @@ namespace EvriDor.ArtistGrid.Services
                 // Decodes the full bitmap only to read its size, so cost grows with image area.
                 using (var stream = new FileStream(imageFilePath, FileMode.Open, FileAccess.Read))
                 {
-                    var skiaBitmap = SKBitmap.Decode(stream);
+                    using var skiaBitmap = SKBitmap.Decode(stream);
                     if(skiaBitmap != null)
                     {
                         size = new Size();

@@ -11,7 +11,8 @@ namespace EvriDor.ArtistGrid.Services
     {
         public Task<byte[]> ResizeImage(byte[] imageData, float width, float height)
         {
-            using (var codec = SKCodec.Create(SKData.CreateCopy(imageData)))
+            using (var data = SKData.CreateCopy(imageData))
+            using (var codec = SKCodec.Create(data))
             using (var original = SKBitmap.Decode(codec))
             using (var resized = original.Resize(new SKImageInfo((int)Math.Round(width), (int)Math.Round(height)), SKFilterQuality.High))
             using (var image = SKImage.FromBitmap(resized))

@@ -93,7 +93,7 @@ public partial class PhotoGridEditorPage : ContentPage
         {
             // The file is decoded again on every paint, including each grid change and each save
             // request.
-            SKBitmap imageBitmap = SKBitmap.Decode(_DataContext.GridPhotoInfo.ImageFilePath);
+            using SKBitmap imageBitmap = SKBitmap.Decode(_DataContext.GridPhotoInfo.ImageFilePath);
             if (imageBitmap is not null)
             {
                 // Now draw the image
@@ -110,7 +110,7 @@ public partial class PhotoGridEditorPage : ContentPage
                     // The snapshot is taken only after the bitmap and grid are drawn, so the saved
                     // file holds the gridded picture cropped to the image bounds rather than the
                     // whole canvas.
-                    var snapshotImage = surfaceRef.Snapshot(_DataContext.ImageDisplayBounds);
+                    using var snapshotImage = surfaceRef.Snapshot(_DataContext.ImageDisplayBounds);
                     SaveCanvasAsImage(snapshotImage);
                 }
             }
@@ -136,7 +136,7 @@ public partial class PhotoGridEditorPage : ContentPage
 
     private void DrawOverlayGridOnImageCanvas(SKCanvas canvasRef)
     {
-        SKPaint gridLinePaint = new SKPaint()
+        using SKPaint gridLinePaint = new SKPaint()
         {
             StrokeWidth = (float)_DataContext.GridPhotoInfo.OuterGridLineThickness,
             Color = Color.FromHex(_DataContext.GridPhotoInfo.OuterGridColor).ToSKColor(),
@@ -199,14 +199,14 @@ public partial class PhotoGridEditorPage : ContentPage
         // Draw the inner grid and text labels
         if (_DataContext.GridPhotoInfo.ShowInnerGrid || _DataContext.GridPhotoInfo.ShowTextLabels)
         {
-            SKPaint innerGridPaint = new SKPaint()
+            using SKPaint innerGridPaint = new SKPaint()
             {
                 StrokeWidth = (float)_DataContext.GridPhotoInfo.InnerGridLineThickness,
                 Color = Color.FromHex(_DataContext.GridPhotoInfo.InnerGridColor).ToSKColor(),
                 IsAntialias = true
             };
 
-            SKPaint labelPaint = new SKPaint()
+            using SKPaint labelPaint = new SKPaint()
             {
                 TextSize = 30,
                 Color = Color.FromHex(_DataContext.GridPhotoInfo.TextLabelColor).ToSKColor(),

@@ -76,13 +76,13 @@ namespace EvriDor.ArtistGrid.Views
 
         async Task LoadImages()
         {
-            // Clearing first keeps a reload from stacking duplicate thumbnails or a second
-            // empty-state label.
-            imagesContainer.Children.Clear();
-
             if (_DataStore != null)
             {
                 var _Items = await _DataStore.GetItemsAsync(false);
+
+                // Cleared after the wait, so that two loads that overlap don't both add their
+                // thumbnails, and a reload stacks no duplicates or a second empty-state label.
+                imagesContainer.Children.Clear();
 
                 if (_Items != null && _Items.Count > 0)
                 {
