@@ -122,9 +122,9 @@ namespace EvriDor.ArtistGrid.ViewModels
 
         async Task SetGridColor()
         {
-            var gridSettingsPage = new Views.ColorSettingsPage(GridPhotoInfo);
-            gridSettingsPage.Disappearing += SettingsPage_Disappearing;
-            await Rg.Plugins.Popup.Services.PopupNavigation.Instance.PushAsync(gridSettingsPage, true);
+            var colorSettingsPage = new Views.ColorSettingsPage(GridPhotoInfo);
+            colorSettingsPage.Disappearing += SettingsPage_Disappearing;
+            await Rg.Plugins.Popup.Services.PopupNavigation.Instance.PushAsync(colorSettingsPage, true);
         }
 
         /// <summary>

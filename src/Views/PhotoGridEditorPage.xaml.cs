@@ -214,7 +214,7 @@ public partial class PhotoGridEditorPage : ContentPage
             };
 
             SKPoint cellLocation;
-            SKPoint cellLocationIndex;
+            SKPoint bottomRight;
             SKPoint topRight;
             SKPoint bottomLeft;
             SKPoint textLocation;
@@ -244,7 +244,7 @@ public partial class PhotoGridEditorPage : ContentPage
                         Y = (_DataContext.ImageDisplayBounds.Top) + ((r + 1) * cellHeight)
                     };
                     //2, 2
-                    cellLocationIndex = new SKPoint
+                    bottomRight = new SKPoint
                     {
                         X = (_DataContext.ImageDisplayBounds.Left) + (((c + 1) * cellWidth)),
                         Y = (_DataContext.ImageDisplayBounds.Top) + ((r + 1) * cellHeight)
@@ -253,7 +253,7 @@ public partial class PhotoGridEditorPage : ContentPage
                     if (_DataContext.GridPhotoInfo.ShowInnerGrid)
                     {
                         // Diagonal line- start on top left, to end on bottom right of grid position
-                        canvasRef.DrawLine(cellLocation, cellLocationIndex, innerGridPaint);
+                        canvasRef.DrawLine(cellLocation, bottomRight, innerGridPaint);
 
                         // Diagonal line- start on top right, to end on bottom left of grid position
                         canvasRef.DrawLine(topRight, bottomLeft, innerGridPaint);
