@@ -20,10 +20,8 @@ namespace EvriDor.ArtistGrid.Converters
 
         public object ConvertBack(object value, System.Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
-            var strColor = value as string;
-            // Overwrites the previous line's result; value must be a Color or the cast throws.
-            strColor = ((Color)value).ToHex();
-            return strColor;
+            // value must be a Color or the cast throws.
+            return ((Color)value).ToHex();
         }
     }
 }

@@ -68,10 +68,10 @@ public partial class PhotoGridEditorPage : ContentPage
 
             _DataContext.ImageDisplayBounds = new SKRectI()
             {
-                Left = (int)(unScaledBounds.MidX - scaledWidth),
+                Left = unScaledBounds.MidX - scaledWidth,
                 Top = 0,
                 Bottom = surface.Height,
-                Right = (int)(unScaledBounds.MidX + scaledWidth)
+                Right = unScaledBounds.MidX + scaledWidth
             };
         }
         else if (unScaledBounds.Width == surface.Width)
@@ -83,8 +83,8 @@ public partial class PhotoGridEditorPage : ContentPage
             _DataContext.ImageDisplayBounds = new SKRectI()
             {
                 Left = 0,
-                Top = (int)(unScaledBounds.MidY - scaledWidth),
-                Bottom = (int)(unScaledBounds.MidY + scaledWidth),
+                Top = unScaledBounds.MidY - scaledWidth,
+                Bottom = unScaledBounds.MidY + scaledWidth,
                 Right = surface.Width
             };
         }
@@ -138,7 +138,7 @@ public partial class PhotoGridEditorPage : ContentPage
     {
         using SKPaint gridLinePaint = new SKPaint()
         {
-            StrokeWidth = (float)_DataContext.GridPhotoInfo.OuterGridLineThickness,
+            StrokeWidth = _DataContext.GridPhotoInfo.OuterGridLineThickness,
             Color = Color.FromHex(_DataContext.GridPhotoInfo.OuterGridColor).ToSKColor(),
             IsAntialias = true
         };
@@ -201,7 +201,7 @@ public partial class PhotoGridEditorPage : ContentPage
         {
             using SKPaint innerGridPaint = new SKPaint()
             {
-                StrokeWidth = (float)_DataContext.GridPhotoInfo.InnerGridLineThickness,
+                StrokeWidth = _DataContext.GridPhotoInfo.InnerGridLineThickness,
                 Color = Color.FromHex(_DataContext.GridPhotoInfo.InnerGridColor).ToSKColor(),
                 IsAntialias = true
             };
