@@ -78,13 +78,13 @@ public partial class PhotoGridEditorPage : ContentPage
         {
             // Original bounds were scaled maximal to width, so we need to recalculate the height.
             // We want to scale the width rather than resize based on height.
-            int scaledWidth = (int)System.Math.Round(surface.Width * scale / 2);
+            int scaledHeight = (int)System.Math.Round(surface.Width * scale / 2);
 
             _DataContext.ImageDisplayBounds = new SKRectI()
             {
                 Left = 0,
-                Top = unScaledBounds.MidY - scaledWidth,
-                Bottom = unScaledBounds.MidY + scaledWidth,
+                Top = unScaledBounds.MidY - scaledHeight,
+                Bottom = unScaledBounds.MidY + scaledHeight,
                 Right = surface.Width
             };
         }
