@@ -85,7 +85,7 @@ namespace EvriDor.ArtistGrid.ViewModels
             newArtWorkInfo.ColumnCount = imgColCount;
         }
 
-        const int DEFAULT_ROW_COL_COUNT_LIMIT = 10;
+        internal const int DEFAULT_ROW_COL_COUNT_LIMIT = 10;
 
         /// <summary>
         /// Any exception is swallowed; the caller gets whatever path was computed before the

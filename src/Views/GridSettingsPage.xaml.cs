@@ -47,7 +47,7 @@ namespace EvriDor.ArtistGrid.Views
             var utilityService = DependencyService.Get<IUtilityService>();
             // The aspectRatioMsg label only exists after InitializeComponent, so this must run
             // after it.
-            utilityService.GetRowColForImageSize(gridPhotoInfo.ImageHeight, gridPhotoInfo.ImageWidth, 10, out newRow, out newCol);
+            utilityService.GetRowColForImageSize(gridPhotoInfo.ImageHeight, gridPhotoInfo.ImageWidth, ViewModels.HomeViewModel.DEFAULT_ROW_COL_COUNT_LIMIT, out newRow, out newCol);
 
             string msg = $"Note : As per image's aspect ratio, row count : column count must be {newRow} : {newCol}";
 
